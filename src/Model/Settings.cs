@@ -86,6 +86,18 @@ namespace Labyrinth.Model
             }
         }
 
+        public static string LevelServer
+        {
+            get
+            {
+                return IsolatedStorage.Read<string>("LevelServer", "http://wp7.labyrinth-levels.example/labyrinth/");
+            }
+            set
+            {
+                IsolatedStorage.Write<string>("LevelServer", value);
+            }
+        }
+
         public static string UserName
         {
             get

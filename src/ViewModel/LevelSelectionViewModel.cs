@@ -88,8 +88,8 @@ namespace Labyrinth.ViewModel
             }
                 
             string url = String.Format(
-                            "http://wp7.labyrinth-levels.example/labyrinth/Level{0}.xml",
-                            LevelManager.Instance.Levels.Count + 1);
+                            "{0}Level{1}.xml",
+                            Settings.LevelServer, LevelManager.Instance.Levels.Count + 1);
             IsBusy = true;
 
             _client = new WebClient();
@@ -149,7 +149,7 @@ namespace Labyrinth.ViewModel
             _client.DownloadStringCompleted += client_DownloadStringCompleted;
             _client.DownloadStringAsync(
                 new Uri(
-                    "http://wp7.labyrinth-levels.example/labyrinth/Levels.txt?nochache=" + DateTime.Now.Ticks,
+                    Settings.LevelServer + "Levels.txt?nochache=" + DateTime.Now.Ticks,
                     UriKind.Absolute));
         }
 
