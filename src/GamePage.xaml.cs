@@ -162,8 +162,12 @@ namespace Labyrinth
                 _myBall.Initialize(new Vector2((float)_currentLevel.BallPosition.X, (float)_currentLevel.BallPosition.Y));
 
                 _obstacles.ForEach(entry => entry.Initialize());
-                Holes.ForEach(entry => { entry.Initialize(); entry.CollisionDetected += new EventHandler(entry_CollisionDetected); });
+                Holes.ForEach(entry => entry.Initialize());
             }
+
+            // Hooked while this page is shown and unhooked in OnNavigatedFrom, so a hole never
+            // reaches a page that was left.
+            Holes.ForEach(entry => entry.CollisionDetected += new EventHandler(entry_CollisionDetected));
 
             // Any other state, such as returning to a paused page, resumes without rebuilding the
             // level.
@@ -210,6 +214,7 @@ namespace Labyrinth
         {
             timer.Stop();
             timeOutTimer.Stop();
+            Holes.ForEach(entry => entry.CollisionDetected -= entry_CollisionDetected);
             SharedGraphicsDeviceManager.Current.GraphicsDevice.SetSharingMode(false);
             base.OnNavigatedFrom(e);
         }
