@@ -29,7 +29,7 @@ namespace WindowsPhone
         /// <summary>
         /// One frame of the game loop: 333333 ticks, about 30 frames a second.
         /// </summary>
-        public static readonly TimeSpan FrameTime = TimeSpan.FromTicks(333333);
+        internal static readonly TimeSpan FrameTime = TimeSpan.FromTicks(333333);
         internal static readonly Dispatcher Dispatcher = new Dispatcher();
         internal static readonly List<GameTimer> GameTimers = new List<GameTimer>();
         internal static readonly List<DispatcherTimer> DispatcherTimers = new List<DispatcherTimer>();
@@ -41,7 +41,7 @@ namespace WindowsPhone
         /// <summary>
         /// The emulator's clock, moved on by "tick".
         /// </summary>
-        public static TimeSpan Clock { get; private set; }
+        internal static TimeSpan Clock { get; private set; }
 
         /// <summary>
         /// Everything printed so far: message boxes, launchers, navigations, Mogade's log.

@@ -1,9 +1,5 @@
-using System.Collections.Generic;
 using System.Linq;
-using Labyrinth.@base;
 using Labyrinth.Model;
-using Labyrinth.Storage;
-using WindowsPhone;
 using Xunit;
 
 namespace Labyrinth.Tests
@@ -21,7 +17,7 @@ namespace Labyrinth.Tests
             Assert.Contains("TextBlock \"Level 4\"", Screen);
             Assert.Contains("TextBlock \"Level 5\"", Screen);
             Assert.DoesNotContain("(busy)", Screen);
-            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, ((List<Level>)PersistentStorageProvider.ReadSerializedObject("Levels", typeof(List<Level>))).Select(level => level.Id).OrderBy(id => id));
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, StoredLevels().Select(level => level.Id).OrderBy(id => id));
 
             Go("/LevelSelection.xaml");
             Do("wait 2");

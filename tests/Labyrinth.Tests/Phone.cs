@@ -1,11 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using Labyrinth;
+using Labyrinth.@base;
+using Labyrinth.Storage;
 using WindowsPhone;
 using Xunit;
 
@@ -77,6 +79,11 @@ namespace Labyrinth.Tests
         {
             Engine.Page.NavigationService.Navigate(new Uri(uri, UriKind.Relative));
             Do("");
+        }
+
+        protected static List<Level> StoredLevels()
+        {
+            return (List<Level>)PersistentStorageProvider.ReadSerializedObject("Levels", typeof(List<Level>));
         }
 
         protected static string Screen

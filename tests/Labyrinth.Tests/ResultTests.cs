@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using Labyrinth.@base;
 using Labyrinth.Model;
-using Labyrinth.Storage;
 using WindowsPhone;
 using Xunit;
 
@@ -13,7 +10,7 @@ namespace Labyrinth.Tests
     {
         private static TimeSpan StoredBestTime(int id)
         {
-            return ((List<Level>)PersistentStorageProvider.ReadSerializedObject("Levels", typeof(List<Level>))).Single(level => level.Id == id).BestTime;
+            return StoredLevels().Single(level => level.Id == id).BestTime;
         }
 
         [Fact]

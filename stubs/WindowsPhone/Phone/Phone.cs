@@ -2,7 +2,6 @@
 // the launchers, the marketplace licence, the accelerometer and the app's isolated settings.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Windows;

@@ -1,10 +1,8 @@
 // Stand-in for the Silverlight runtime of Windows Phone 7.1: the application, element tree, resources and
 // the dispatcher that the app's code and views use. Nothing is laid out or drawn.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Windows.Data;
 using System.Windows.Interop;
 using System.Windows.Resources;
