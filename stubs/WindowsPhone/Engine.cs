@@ -212,7 +212,7 @@ namespace WindowsPhone
                     return;
                 }
             }
-            Print(element == null ? "Nothing to tap: " + target : "Not enabled: " + target);
+            Print(element is ButtonBase ? "Not enabled: " + target : "Nothing to tap: " + target);
         }
 
         private static void Type(string name, string value)

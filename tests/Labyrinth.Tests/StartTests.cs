@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -23,18 +24,13 @@ namespace Labyrinth.Tests
         [Fact]
         public void MainMenuOpensEachPageAndComposesTheContactMail()
         {
-            Go("/MainPage.xaml");
-            Do("tap Play");
-            Assert.IsType<LevelSelection>(Engine.Page);
-            Go("/MainPage.xaml");
-            Do("tap Settings");
-            Assert.IsType<SettingsView>(Engine.Page);
-            Go("/MainPage.xaml");
-            Do("tap Rules");
-            Assert.IsType<Rules>(Engine.Page);
-            Go("/MainPage.xaml");
-            Do("tap Leaderboard");
-            Assert.IsType<LeaderboardPage>(Engine.Page);
+            var pages = new Dictionary<string, Type> { { "Play", typeof(LevelSelection) }, { "Settings", typeof(SettingsView) }, { "Rules", typeof(Rules) }, { "Leaderboard", typeof(LeaderboardPage) } };
+            foreach (var page in pages)
+            {
+                Go("/MainPage.xaml");
+                Do("tap " + page.Key);
+                Assert.IsType(page.Value, Engine.Page);
+            }
             Go("/MainPage.xaml");
             Do("tap Contact");
             Assert.Equal("EmailComposeTask: to dev@labyrinth-levels.example, subject \"Labyrinth Feedback\"", Printed(1));
