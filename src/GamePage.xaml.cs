@@ -71,8 +71,7 @@ namespace Labyrinth
             timeOutTimer.Interval = new TimeSpan(0, 6, 0);
             timeOutTimer.Tick += new EventHandler(timeOutTimer_Tick);
             timeOutTimer.Start();
-            // Timing starts when the page is constructed, not when play begins, and is never reset
-            // on re-entry.
+            // Timing starts when the page is constructed and again on each fresh start of the level.
             _startTime = DateTime.Now;
             _elapsedTime = TimeSpan.Zero;
 
@@ -153,6 +152,7 @@ namespace Labyrinth
                 Holes = _currentLevel.Holes;
 
                 cam = new Base.Camera();
+                _startTime = DateTime.Now;
 
                 _goal = new Goal(50, 50, _currentLevel.GoalPosition.X, _currentLevel.GoalPosition.Y);
                 _goal.Initialize();
@@ -184,6 +184,7 @@ namespace Labyrinth
             }
 
             timer.Start();
+            timeOutTimer.Start();
             base.OnNavigatedTo(e);
         }
 
@@ -214,6 +215,7 @@ namespace Labyrinth
         {
             timer.Stop();
             timeOutTimer.Stop();
+            _accelerometer.Stop();
             Holes.ForEach(entry => entry.CollisionDetected -= entry_CollisionDetected);
             SharedGraphicsDeviceManager.Current.GraphicsDevice.SetSharingMode(false);
             base.OnNavigatedFrom(e);
@@ -227,7 +229,7 @@ namespace Labyrinth
             _velocity = new Vector2(_lastAccelerometerData.X, -_lastAccelerometerData.Y);
             _velocity = Vector2.Clamp(_velocity, _ballMinVelocity, _ballMaxVelocity);
             _myBall.ApplyForce(Vector2.Multiply(_velocity, Model.Settings.BallSpeed));
-            // Wall-clock time since construction, so time spent off this page also counts.
+            // Wall-clock time since the level started, so time spent off this page also counts.
             _elapsedTime = DateTime.Now - _startTime;
             // Steps physics by the real frame interval rather than a fixed step.
             App.World.Step((float)e.ElapsedTime.TotalSeconds);

@@ -31,7 +31,7 @@ namespace Labyrinth
             // current mode unchanged.
             try
             {
-                PhoneApplicationService.Current.ApplicationIdleDetectionMode = IdleDetectionMode.Disabled;
+                PhoneApplicationService.Current.UserIdleDetectionMode = IdleDetectionMode.Disabled;
             }
             catch (InvalidOperationException) { }
         }

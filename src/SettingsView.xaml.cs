@@ -48,6 +48,7 @@ namespace Labyrinth
             // A click that unchecks the current button is ignored, so one material stays selected.
             if (!tb.IsChecked.Value)
             {
+                tb.IsChecked = true;
                 return;
             }
 

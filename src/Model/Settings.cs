@@ -82,7 +82,10 @@ namespace Labyrinth.Model
             set
             {
                 if (value != null)
+                {
+                    _highscores = value;
                     PersistentStorageProvider.SaveSerializedObject(value, "Highscores");
+                }
             }
         }
 

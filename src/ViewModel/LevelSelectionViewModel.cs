@@ -167,7 +167,7 @@ namespace Labyrinth.ViewModel
             {
                 var levelCount = Int32.Parse(e.Result);
                 var available = levelCount - LevelManager.Instance.Levels.Count;
-                availableLevels = levelCount;
+                availableLevels = available;
                 remainingLevels = levelCount;
                 if (available != 0)
                 {

@@ -124,6 +124,10 @@ namespace WindowsPhone
                     break;
                 case "tilt":
                     var tilt = rest.Split(' ').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                    if (Accelerometers.Count == 0)
+                    {
+                        Print("Nothing to tilt: no accelerometer is started");
+                    }
                     Accelerometers.ToList().ForEach(a => a.Report(new Vector3(tilt[0], tilt[1], tilt[2])));
                     break;
                 case "tick":

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Labyrinth.@base;
 using Labyrinth.Model;
+using Microsoft.Phone.Shell;
 using WindowsPhone;
 using Xunit;
 
@@ -46,6 +47,8 @@ namespace Labyrinth.Tests
         {
             Settings.Level = 1;
             Go("/LevelSelection.xaml");
+            Assert.Equal(IdleDetectionMode.Disabled, PhoneApplicationService.Current.UserIdleDetectionMode);
+            Assert.Equal(IdleDetectionMode.Enabled, PhoneApplicationService.Current.ApplicationIdleDetectionMode);
             Do("tap Level 2");
             Assert.Equal("MessageBox: This level is still locked. Play all previous levels to unlock this one.", Printed(1));
             Do("tap Level 1");
@@ -91,6 +94,8 @@ namespace Labyrinth.Tests
             Assert.Matches(@"^Navigated to /Successful\.xaml\?time=\d+&level=1$", Printed(1));
             Assert.Equal(2, Settings.Level);
             Settings.Level = 1;
+            Do("tilt 0 -1 0");
+            Assert.Equal("Nothing to tilt: no accelerometer is started", Printed(1));
         }
 
         [Fact]

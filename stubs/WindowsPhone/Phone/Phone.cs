@@ -207,6 +207,11 @@ namespace Microsoft.Devices.Sensors
             Engine.Accelerometers.Add(this);
         }
 
+        public void Stop()
+        {
+            Engine.Accelerometers.Remove(this);
+        }
+
         internal void Report(Vector3 acceleration)
         {
             if (CurrentValueChanged != null)
