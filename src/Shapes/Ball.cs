@@ -8,8 +8,8 @@ using System.Windows;
 namespace Labyrinth.Shapes
 {
     /// <summary>
-    /// One unit in the physics world is 25 pixels. Positions pass through /25 and *25 when moving
-    /// between pixels and physics units.
+    /// One unit in the physics world is App.PixelsPerMeter (25) pixels. Positions are divided or
+    /// multiplied by it when moving between pixels and physics units.
     /// </summary>
     public class Ball
     {
@@ -37,8 +37,8 @@ namespace Labyrinth.Shapes
 
             // The radius comes from the texture size, so the physics circle matches the sprite.
             // For example, a 40 px texture gives a radius of 20 px, which is 0.8 units.
-            _fixture = FixtureFactory.CreateCircle(App.World, _texture.Height/2/25.0f, 1.0f);
-            _fixture.Body.Position = startPosition/25;
+            _fixture = FixtureFactory.CreateCircle(App.World, _texture.Height/2/App.PixelsPerMeter, 1.0f);
+            _fixture.Body.Position = startPosition/App.PixelsPerMeter;
             _fixture.Body.IsStatic = false;
             
             _fixture.Restitution = Settings.BallRestitution;
@@ -67,12 +67,12 @@ namespace Labyrinth.Shapes
         {
             // Keeps the ball inside the pixel area from 40,40 to 480,800, whatever the physics
             // step produced.
-            _fixture.Body.Position = Vector2.Clamp(_fixture.Body.Position, new Vector2(40,40)/25, new Vector2(480,800)/25);
+            _fixture.Body.Position = Vector2.Clamp(_fixture.Body.Position, new Vector2(40,40)/App.PixelsPerMeter, new Vector2(480,800)/App.PixelsPerMeter);
 
             switch (_state)
             {
                 case BallState.Run:
-                    spriteBatch.Draw(_texture, _fixture.Body.Position * 25, null, Color.White, _fixture.Body.Rotation * 25, new Vector2(_texture.Width / 2, _texture.Height / 2), 1.0f, SpriteEffects.None, 1);                
+                    spriteBatch.Draw(_texture, _fixture.Body.Position * App.PixelsPerMeter, null, Color.White, _fixture.Body.Rotation * 25, new Vector2(_texture.Width / 2, _texture.Height / 2), 1.0f, SpriteEffects.None, 1);                
                     break;
 
                 case BallState.FadeOut:
@@ -81,14 +81,14 @@ namespace Labyrinth.Shapes
                     if (_alpha > 0)
                     {
                         _alpha -= 10;
-                        spriteBatch.Draw(_texture, _fixture.Body.Position * 25, null, new Color(255, 255, 255, (byte)MathHelper.Clamp(_alpha, 0, 255)), _fixture.Body.Rotation * 25, new Vector2(_texture.Width / 2, _texture.Height / 2), 1.0f, SpriteEffects.None, 0);
+                        spriteBatch.Draw(_texture, _fixture.Body.Position * App.PixelsPerMeter, null, new Color(255, 255, 255, (byte)MathHelper.Clamp(_alpha, 0, 255)), _fixture.Body.Rotation * 25, new Vector2(_texture.Width / 2, _texture.Height / 2), 1.0f, SpriteEffects.None, 0);
                     }
                     else
                     {
                         // After fading out, the ball respawns at its start position and fades in
                         // again.
                         _state = BallState.FadeIn;
-                        _fixture.Body.Position = _startPosition/25;
+                        _fixture.Body.Position = _startPosition/App.PixelsPerMeter;
                     }
 
                     break;
@@ -97,7 +97,7 @@ namespace Labyrinth.Shapes
                     if (_alpha < 255)
                     {
                         _alpha += 10;
-                        spriteBatch.Draw(_texture, _fixture.Body.Position * 25, null, new Color(255, 255, 255, (byte)MathHelper.Clamp(_alpha, 0, 255)), _fixture.Body.Rotation * 25, new Vector2(_texture.Width / 2, _texture.Height / 2), 1.0f, SpriteEffects.None, 0);
+                        spriteBatch.Draw(_texture, _fixture.Body.Position * App.PixelsPerMeter, null, new Color(255, 255, 255, (byte)MathHelper.Clamp(_alpha, 0, 255)), _fixture.Body.Rotation * 25, new Vector2(_texture.Width / 2, _texture.Height / 2), 1.0f, SpriteEffects.None, 0);
                     }
                     else
                     {
@@ -126,7 +126,7 @@ namespace Labyrinth.Shapes
             // Velocity is cleared and the ball snaps to the target, so it stays put during the
             // fade.
             _fixture.Body.LinearVelocity = Vector2.Zero;
-            _fixture.Body.Position = targetPoint / 25;
+            _fixture.Body.Position = targetPoint / App.PixelsPerMeter;
         }
     }
 }

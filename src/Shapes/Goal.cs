@@ -42,8 +42,8 @@ namespace Labyrinth.Shapes
         {
             _texture = (Application.Current as App).Content.Load<Texture2D>("finish");
             _fixture = FixtureFactory.CreateRectangle(App.World,
-                                               (Width - 15) / 25f, (Height - 15) / 25f, 100f);
-            _fixture.Body.Position = new Vector2(Left + Width / 2, Top + Height / 2) / 25f;
+                                               (Width - 15) / App.PixelsPerMeter, (Height - 15) / App.PixelsPerMeter, 100f);
+            _fixture.Body.Position = new Vector2(Left + Width / 2, Top + Height / 2) / App.PixelsPerMeter;
             _fixture.Body.IsStatic = true;
             _fixture.IsSensor = true;
             _fixture.OnCollision += Collided;
@@ -61,8 +61,8 @@ namespace Labyrinth.Shapes
 
         public override void Draw(SpriteBatch spriteBatch)
         {
-            spriteBatch.Draw(_texture, new Rectangle((int) (_fixture.Body.Position.X*25f) - (Width/2),
-                                                     (int) (_fixture.Body.Position.Y*25f) - (Height/2),
+            spriteBatch.Draw(_texture, new Rectangle((int) (_fixture.Body.Position.X*App.PixelsPerMeter) - (Width/2),
+                                                     (int) (_fixture.Body.Position.Y*App.PixelsPerMeter) - (Height/2),
                                                      Width, Height), Color.White);
         }
     }

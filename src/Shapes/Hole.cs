@@ -36,8 +36,8 @@ namespace Labyrinth.Shapes
         {
             _texture = (Application.Current as App).Content.Load<Texture2D>("Hole");
             _fixture = FixtureFactory.CreateCircle(App.World,
-                                                   (_texture.Height / 2 - 20) / 25f, 100f);
-            _fixture.Body.Position = new Vector2(Left + _texture.Width / 2, Top + _texture.Height / 2) / 25f;
+                                                   (_texture.Height / 2 - 20) / App.PixelsPerMeter, 100f);
+            _fixture.Body.Position = new Vector2(Left + _texture.Width / 2, Top + _texture.Height / 2) / App.PixelsPerMeter;
             _fixture.Body.IsStatic = true;
             _fixture.Restitution = 0.2f;
             _fixture.Body.LinearDamping = 0.3f;
@@ -65,8 +65,8 @@ namespace Labyrinth.Shapes
         public override void Draw(SpriteBatch spriteBatch)
         {
             spriteBatch.Draw(_texture,
-                             new Rectangle((int) (_fixture.Body.Position.X*25f) - (_texture.Width/2),
-                                           (int) (_fixture.Body.Position.Y*25f) - (_texture.Height/2),
+                             new Rectangle((int) (_fixture.Body.Position.X*App.PixelsPerMeter) - (_texture.Width/2),
+                                           (int) (_fixture.Body.Position.Y*App.PixelsPerMeter) - (_texture.Height/2),
                                            _texture.Width, _texture.Height), Color.White);
         }
     }

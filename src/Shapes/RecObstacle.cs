@@ -37,8 +37,8 @@ namespace Labyrinth.Shapes
         {
             _texture = (Application.Current as App).Content.Load<Texture2D>("wall2");
             _fixture = FixtureFactory.CreateRectangle(App.World,
-                                               Width / 25f, Height / 25f, 100f);
-            _fixture.Body.Position = new Vector2(Left + Width / 2, Top + Height / 2) / 25f;
+                                               Width / App.PixelsPerMeter, Height / App.PixelsPerMeter, 100f);
+            _fixture.Body.Position = new Vector2(Left + Width / 2, Top + Height / 2) / App.PixelsPerMeter;
             _fixture.Body.IsStatic = true;
             _fixture.Restitution = 0.2f;
             _fixture.Body.LinearDamping = 0.3f;
@@ -46,8 +46,8 @@ namespace Labyrinth.Shapes
 
         public override void Draw(SpriteBatch spriteBatch)
         {
-            spriteBatch.Draw(_texture, new Rectangle((int)(_fixture.Body.Position.X * 25f) - (Width / 2), (int)(_fixture.Body.Position.Y * 25f) - (Height / 2), Width, Height),
-                            new Rectangle((int)(_fixture.Body.Position.X * 25f) - (Width / 2), (int)(_fixture.Body.Position.Y * 25f) - (Height / 2), Width, Height), Color.White);
+            spriteBatch.Draw(_texture, new Rectangle((int)(_fixture.Body.Position.X * App.PixelsPerMeter) - (Width / 2), (int)(_fixture.Body.Position.Y * App.PixelsPerMeter) - (Height / 2), Width, Height),
+                            new Rectangle((int)(_fixture.Body.Position.X * App.PixelsPerMeter) - (Width / 2), (int)(_fixture.Body.Position.Y * App.PixelsPerMeter) - (Height / 2), Width, Height), Color.White);
         }
     }
 }
