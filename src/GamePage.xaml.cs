@@ -116,7 +116,7 @@ namespace Labyrinth
         void _accelerometer_CurrentValueChanged(object sender, SensorReadingEventArgs<AccelerometerReading> e)
         {
             // Runs on the sensor thread; OnUpdate only reads the latest stored value.
-            _lastAccelerometerData = new Vector3((float)e.SensorReading.Acceleration.X, (float)e.SensorReading.Acceleration.Y, (float)e.SensorReading.Acceleration.Z);
+            _lastAccelerometerData = new Vector3(e.SensorReading.Acceleration.X, e.SensorReading.Acceleration.Y, e.SensorReading.Acceleration.Z);
         }
 
         protected override void OnNavigatedTo(NavigationEventArgs e)
@@ -159,7 +159,7 @@ namespace Labyrinth
                 //add reaction to goal reached
                 _goal.GoalReached += new EventHandler(_goal_GoalReached);
                 _myBall = new Ball();
-                _myBall.Initialize(new Vector2((float)_currentLevel.BallPosition.X, (float)_currentLevel.BallPosition.Y));
+                _myBall.Initialize(new Vector2(_currentLevel.BallPosition.X, _currentLevel.BallPosition.Y));
 
                 _obstacles.ForEach(entry => entry.Initialize());
                 Holes.ForEach(entry => entry.Initialize());

@@ -31,7 +31,7 @@ namespace Labyrinth.Storage
 
 						try
 						{
-								return (object)serializer.Deserialize(stream);
+								return serializer.Deserialize(stream);
 						}
 						catch (Exception)
 						{
