@@ -88,11 +88,11 @@ namespace Labyrinth.Model
 
             var embeddedLevels = LoadEmbeddedLevels();
             if(embeddedLevels!=null)
-                foreach (var isoLevel in embeddedLevels)
+                foreach (var embeddedLevel in embeddedLevels)
                 {
-                    if (retval.FirstOrDefault(level => level.Id == isoLevel.Id) == null)
+                    if (retval.FirstOrDefault(level => level.Id == embeddedLevel.Id) == null)
                     {
-                        retval.Add(isoLevel);
+                        retval.Add(embeddedLevel);
                     }
                 }
 
